@@ -1,0 +1,9 @@
+using UnityEngine;
+namespace BlackHole
+{
+    public class PlayerData
+    {
+        public int Level;
+        public int CurExp;
+    }
+}
