@@ -57,6 +57,7 @@ namespace BlackHole
         public void ResetScene()
         {
             Clear();
+            FollowCamera.DefaultSetting();
         }
 
         private void LoadRobots()

@@ -41,6 +41,14 @@ namespace BlackHole
         /// <summary> 初始化洞皮肤 </summary>
         public void InitHoleSkin(bool isTryUsingSkin = false)
         {
+            tempSkinId = isTryUsingSkin ? CommonData.TryUsingSkinId : HoleDataMgr.UserData.CurSkin;
+            if (Skin != null)
+            {
+                Destroy(Skin.gameObject);
+            }
+            // Shown with the map choice, so it hides with it when a round starts.
+            Skin = SceneMgr.MiniScenesController.gameObject.CreateLocalChild(GetHolePrefab(tempSkinId)).GetComponent<HoleSkin>();
+            Skin.Change(tempSkinId);
         }
 
         /// <summary>

@@ -122,7 +122,10 @@ namespace BlackHole
         private void MapClick(string key)
         {
             int index = int.Parse(key);
-            ChooseLevel(index);
+            if (!Mediator.TryUsingLockSkin(index))
+            {
+                ChooseLevel(index);
+            }
 
         }
         /// <summary>
@@ -275,6 +278,7 @@ namespace BlackHole
                 SceneMgr.Instance.Record();
                 CommonData.ShowShareSkinDialog = false;
             }
+            Mediator.TryPlayLockMap();
 
         }
 
