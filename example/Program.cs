@@ -73,6 +73,10 @@ namespace Example
             {
                 Console.WriteLine($"  {text.name}: {text.text}");
             }
+            foreach (InputField input in Object.FindObjectsOfType<InputField>())
+            {
+                Console.WriteLine($"  {input.name}: {input.text}");
+            }
             Console.WriteLine("  buttons: " + string.Join(" ", Object.FindObjectsOfType<Button>().Select(b => b.name)));
             foreach (BasePlayer player in PlayerPool.GetPlayers().Where(p => p))
             {
