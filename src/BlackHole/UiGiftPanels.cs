@@ -34,7 +34,7 @@ namespace BlackHole
             HoleDataMgr.UserData.GiftCoinCount++;
             EventControl.Dispatch(this, "CoinUpdate");
             EventControl.Dispatch(this, "ResetCoin");
-            Hide();
+            CloseImmediate(false);
         }
 
         protected override void OnDestroy()

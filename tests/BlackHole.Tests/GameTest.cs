@@ -15,7 +15,7 @@ using Object = UnityEngine.Object;
 namespace BlackHole.Tests
 {
     /// <summary> Each test starts from a clean world: no objects, PlayerPrefs in a new folder, no ads, unpaid. </summary>
-    public abstract class GameTest
+    public abstract class GameTest : IDisposable
     {
         static GameTest()
         {
@@ -41,6 +41,12 @@ namespace BlackHole.Tests
             CommonData.PlaySkinGameCount = 0;
             CommonData.ResultBackToMain = false;
             CommonData.CurMapId = 0;
+        }
+
+        /// <summary> No game code threw during the test's frames. </summary>
+        public void Dispose()
+        {
+            Assert.Empty(Host.Errors);
         }
 
         /// <summary> Saves a user as the game would, before the start. </summary>
