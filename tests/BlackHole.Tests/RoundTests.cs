@@ -141,9 +141,11 @@ namespace BlackHole.Tests
             Player player = StartRound();
             FreezeRobots();
             Robot robot = Robot(0);
-            player.SetHole(2);
             Place(player, 100, 100);
             Place(robot, 100.5f, 100);
+            Host.Step(1 / 30f);
+            Assert.False(robot.IsDead);
+            player.SetHole(2);
             Host.Step(1 / 30f);
             Assert.True(robot.IsDead);
             Assert.Equal(1, player.KillCount);
