@@ -75,8 +75,6 @@ namespace UnityEngine
             this.w = w;
         }
 
-        public static Quaternion identity => new Quaternion(0, 0, 0, 1);
-
         /// <summary> Unity's order: z, then x, then y. </summary>
         public static Quaternion Euler(Vector3 e) => AngleAxis(e.y, 1) * AngleAxis(e.x, 0) * AngleAxis(e.z, 2);
 

@@ -100,10 +100,6 @@ namespace UnityEngine
         internal bool Kept;
         bool _activeSelf = true;
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         public GameObject(string name) : this(name, false, false)
         {
         }
@@ -337,7 +333,6 @@ namespace UnityEngine
 
         public void CancelInvoke() => Invokes.Clear();
         public void CancelInvoke(string methodName) => Invokes.RemoveAll(i => i.Method == methodName);
-        public bool IsInvoking(string methodName) => Invokes.Any(i => i.Method == methodName);
     }
 
     public class Transform : Component

@@ -48,7 +48,6 @@ namespace UnityEngine
     {
         public Collider collider { get; internal set; }
         public Transform transform => collider.transform;
-        public float distance { get; internal set; }
     }
 
     public static class Physics
@@ -82,7 +81,7 @@ namespace UnityEngine
                 if (Slab(origin.x, d.x, min.x, max.x, ref near, ref far) && Slab(origin.y, d.y, min.y, max.y, ref near, ref far)
                     && Slab(origin.z, d.z, min.z, max.z, ref near, ref far))
                 {
-                    hits.Add(new RaycastHit { collider = c, distance = near });
+                    hits.Add(new RaycastHit { collider = c });
                 }
             }
             return hits.ToArray();

@@ -71,10 +71,7 @@ namespace UnityEngine
     {
         public ContextMenu(string itemName)
         {
-            ItemName = itemName;
         }
-
-        public string ItemName { get; }
     }
 
     [AttributeUsage(AttributeTargets.Field)]
