@@ -30,6 +30,10 @@ namespace BlackHole
 
         void AdsDone(string name, bool state)
         {
+            if (!state)
+            {
+                return;
+            }
             HoleDataMgr.UserData.CurCoin += GiftCoin;
             HoleDataMgr.UserData.GiftCoinCount++;
             EventControl.Dispatch(this, "CoinUpdate");
@@ -82,7 +86,7 @@ namespace BlackHole
 
         void AdsDone(string name, bool state)
         {
-            if (name != _adsKey)
+            if (name != _adsKey || !state)
             {
                 return;
             }
@@ -134,8 +138,13 @@ namespace BlackHole
 
         void AdsDone(string name, bool state)
         {
+            if (!state)
+            {
+                return;
+            }
             CloseImmediate(false);
             CommonData.IsTryLockMap = true;
+            CommonData.IsTryUsingSkin = false;
             EventControl.Dispatch<int, bool>(this, "ChooseLevel", _mapId, true);
         }
 

@@ -40,7 +40,8 @@ namespace BlackHole
             if (_time <= 0)
             {
                 PlayerPool.GetPlayers();
-                GameOver(PlayerPool.GetPlayerRank(), null);
+                // A mode-2 player still in at the time-out has survived.
+                GameOver(CommonData.GameMode == 2 && !SceneMgr.Instance.Player.IsDead ? 1 : PlayerPool.GetPlayerRank(), null);
             }
             else if (CommonData.GameMode == 2 && PlayerPool.GetOtherPlayerCount() == 1 && !SceneMgr.Instance.Player.IsDead)
             {

@@ -15,7 +15,14 @@ namespace UnityEngine.UI
 
     public class Image : Graphic
     {
-        public float fillAmount { get; set; } = 1;
+        float _fillAmount = 1;
+
+        /// <summary> Kept between 0 and 1, as in the engine. </summary>
+        public float fillAmount
+        {
+            get => _fillAmount;
+            set => _fillAmount = Mathf.Clamp01(value);
+        }
     }
 
     public class Button : MonoBehaviour

@@ -40,6 +40,7 @@ namespace BlackHole.Tests
             Assert.Equal(2, User.Level);
             Assert.Equal(25, User.CurExp);
             Assert.Equal("2", Text("Lab_Level"));
+            Assert.Equal(1f, Find<UIPlayerInfoPanel>().ExpSlider.fillAmount);
             Click("Btn_Close");
             Assert.False(Shown("Lab_Level"));
         }
@@ -103,6 +104,7 @@ namespace BlackHole.Tests
             AdsManager.Instance.SetReadyForTest(true);
             Launch();
             Click("Btn_FreeCoin");
+            EventControl.Dispatch<string, bool>(this, "Ads_GiftCoin", "jinbi", false);
             Click("Btn_Get");
             Assert.Equal((100, 1), (User.CurCoin, User.GiftCoinCount));
             Assert.Equal("100", Text("Lab_Coin"));
@@ -124,6 +126,8 @@ namespace BlackHole.Tests
             AdsManager.Instance.SetReadyForTest(true);
             EventControl.Dispatch(this, "RandomMainBtn");
             Click("Btn_FreeSkin");
+            EventControl.Dispatch<string, bool>(this, "Ads_GiftSkin", "mingripifu", false);
+            Assert.False(User.IsGetSkin(CommonData.WatchAdsSkin));
             Click("Btn_Get");
             Assert.True(User.IsGetSkin(CommonData.WatchAdsSkin));
             Assert.False(Shown("Btn_FreeSkin") || Shown("Btn_Get"));

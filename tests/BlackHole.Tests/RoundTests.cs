@@ -26,12 +26,13 @@ namespace BlackHole.Tests
             Click("Map_0");
             Assert.Equal("City", SceneManager.GetActiveScene().name);
             Assert.True(Shown("Lab_Loading"));
+            Assert.Equal(("City", true, false), (Text("Lab_Loading"), Shown("Obj_ModeTag1"), Shown("Obj_ModeTag2")));
             Assert.False(Shown("Map_0"));
             Host.Wait(2.1f);
             Assert.False(Shown("Lab_Loading"));
             Assert.NotNull(Find<UiPlayPanel>());
             Assert.Equal(7, PlayerPool.GetPlayers().Count);
-            Assert.Equal("Player", SceneMgr.Instance.Player.PlayerName);
+            Assert.Equal(MultiLanguageMgr.GetText(10011), SceneMgr.Instance.Player.PlayerName);
         }
 
         [Fact]
@@ -115,7 +116,7 @@ namespace BlackHole.Tests
             Player player = StartRound();
             FreezeRobots();
             BaseBuilding building = Object.FindObjectsOfType<BaseBuilding>().First(b => b.BuildingClass == 1);
-            Place(player, building.transform.position.x, building.transform.position.z);
+            Place(player, building.transform.position.x + 0.9f, building.transform.position.z);
             Host.Wait(1.5f);
             Assert.False(building.gameObject.activeSelf);
             Assert.Equal((1, 1), (player.Score, player.PeopleCount));
@@ -195,9 +196,10 @@ namespace BlackHole.Tests
         }
 
         [Theory]
-        [InlineData(true)]
-        [InlineData(false)]
-        public void ModeTwoEndShowsSurvivalResult(bool eaten)
+        [InlineData(true, false)]
+        [InlineData(false, false)]
+        [InlineData(false, true)]
+        public void ModeTwoEndShowsSurvivalResult(bool eaten, bool timeOut)
         {
             SaveUser(u => u.GameModel = 2);
             Launch();
@@ -211,6 +213,11 @@ namespace BlackHole.Tests
                 robot.SetHole(3);
                 Place(robot, 100, 100);
                 Place(player, 100.5f, 100);
+            }
+            else if (timeOut)
+            {
+                Enumerable.Range(0, 20).ToList().ForEach(i => robot.AddScore(Object.FindObjectsOfType<BaseBuilding>().First()));
+                Host.Wait(121);
             }
             else
             {
@@ -278,9 +285,11 @@ namespace BlackHole.Tests
         {
             AdsManager.Instance.SetReadyForTest(true);
             CommonData.PlayMapGameCount = 2;
+            CommonData.IsTryUsingSkin = true;
             Launch();
+            EventControl.Dispatch<string, bool>(this, "Ads_TryPlayMap", "ditushiwan", false);
             Click("Btn_Get");
-            Assert.True(CommonData.IsTryLockMap);
+            Assert.True(CommonData.IsTryLockMap && !CommonData.IsTryUsingSkin);
             Assert.Contains(SceneManager.GetActiveScene().name, new[] { "Jurassic", "Christmas" });
             Host.Wait(2.1f);
             Assert.NotNull(Find<UiPlayPanel>());
