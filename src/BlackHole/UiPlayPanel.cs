@@ -13,7 +13,6 @@ namespace BlackHole
     public class UiPlayPanel : UiPanel
     {
         public Text LabTime;
-        public Joystick Joystick;
         float _time;
         bool _isRunning;
 
@@ -21,7 +20,6 @@ namespace BlackHole
         {
             base.Awake();
             LabTime = UIComponents["Lab_Time"] as Text;
-            Joystick = GetComponentInChildren<Joystick>();
             _time = CommonData.GameEndDownTime;
             LabTime.text = ((int)_time).ToString();
             NewChildPanel<UiPlayGameStartPanel>("UI/UiPlay/UiPlayGameStartPanel");

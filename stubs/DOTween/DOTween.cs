@@ -33,11 +33,6 @@ namespace DG.Tweening
         /// <summary> Applies the tween at eased progress 0..1. </summary>
         internal abstract void Apply(float t);
 
-        public void Kill()
-        {
-            Killed = true;
-        }
-
         /// <summary> Advances by dt; false once finished. </summary>
         internal bool Advance(float dt)
         {

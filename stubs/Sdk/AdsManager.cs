@@ -33,7 +33,7 @@ public class AdsManager : Singleton<AdsManager>
     bool _ready;
 
     /// <summary> Stand-in only, for a test's own call: whether ads are ready. </summary>
-    public void SetReadyForTest(bool ready)
+    internal void SetReadyForTest(bool ready)
     {
         _ready = ready;
     }

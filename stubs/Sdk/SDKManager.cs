@@ -10,7 +10,7 @@ public class SDKManager : Singleton<SDKManager>
     public string UserId => string.Empty;
 
     /// <summary> Stand-in only, for a test's own call: the answer that payments get. </summary>
-    public void SetPaidForTest(bool paid)
+    internal void SetPaidForTest(bool paid)
     {
         _paid = paid;
     }

@@ -42,10 +42,6 @@ namespace UnityEngine
                 {
                     while (i.Due <= Time.time && m.Invokes.Contains(i) && !m.Destroyed)
                     {
-                        if (i.Rate < 0)
-                        {
-                            m.Invokes.Remove(i);
-                        }
                         i.Due += i.Rate > 0 ? i.Rate : deltaTime;
                         Run(m, i.Method);
                     }
@@ -144,7 +140,6 @@ namespace UnityEngine
 
         public static bool GetMouseButton(int button) => button == 0 && _down;
         public static bool GetMouseButtonDown(int button) => button == 0 && _down && !_wasDown;
-        public static bool GetMouseButtonUp(int button) => button == 0 && !_down && _wasDown;
 
         internal static void EndFrame()
         {

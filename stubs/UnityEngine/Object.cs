@@ -324,8 +324,6 @@ namespace UnityEngine
             return found;
         }
 
-        public void Invoke(string methodName, float time) => InvokeRepeating(methodName, time, -1);
-
         public void InvokeRepeating(string methodName, float time, float repeatRate)
         {
             Invokes.Add(new Host.Invocation { Method = methodName, Due = Time.time + time, Rate = repeatRate });

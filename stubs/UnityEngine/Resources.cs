@@ -38,7 +38,7 @@ namespace UnityEngine
 
     /// <summary>
     /// Prefab format, one object a line, two spaces a level: <c>Name: Type, Type{member=value; member=value}</c>;
-    /// a leading '-' makes the object inactive. The pseudo type GameObject sets layer and tag.
+    /// a leading '-' makes the object inactive.
     /// </summary>
     internal static class Prefab
     {
@@ -48,7 +48,7 @@ namespace UnityEngine
         {
             GameObject root = null;
             List<GameObject> levels = new List<GameObject>();
-            foreach (string line in lines.Where(l => l.Trim().Length > 0 && !l.TrimStart().StartsWith("#")))
+            foreach (string line in lines.Where(l => l.Trim().Length > 0))
             {
                 int level = (line.Length - line.TrimStart().Length) / 2;
                 string text = line.Trim();
@@ -60,8 +60,7 @@ namespace UnityEngine
                 go.SetActive(!inactive);
                 foreach ((string typeName, string members) in parts)
                 {
-                    object target = typeName == "GameObject" ? go
-                        : typeName == "Transform" || typeName == "RectTransform" ? go.transform
+                    object target = typeName == "Transform" || typeName == "RectTransform" ? go.transform
                         : go.AddComponent(Find(typeName));
                     foreach (string pair in members.Split(';').Where(p => p.Contains('=')))
                     {
@@ -137,14 +136,13 @@ namespace UnityEngine
 
         static object Convert(string value, Type type)
         {
-            if (type == typeof(string) || type == typeof(bool) || type.IsEnum)
+            if (type == typeof(string) || type == typeof(bool))
             {
-                return type == typeof(string) ? value : type == typeof(bool) ? value == "true" : Enum.Parse(type, value);
+                return type == typeof(string) ? value : value == "true";
             }
             float[] n = value.Split(' ', StringSplitOptions.RemoveEmptyEntries).Select(s => float.Parse(s, CultureInfo.InvariantCulture)).ToArray();
             return type == typeof(Vector3) ? new Vector3(n[0], n[1], n[2])
                 : type == typeof(Vector2) ? new Vector2(n[0], n[1])
-                : type == typeof(Color) ? new Color(n[0], n[1], n[2], n.Length > 3 ? n[3] : 1)
                 : System.Convert.ChangeType(n[0], type, CultureInfo.InvariantCulture);
         }
     }
@@ -185,7 +183,6 @@ namespace UnityEngine
         public static string GetString(string key, string defaultValue) => Data.Strings.TryGetValue(key, out string v) ? v : defaultValue;
         public static int GetInt(string key) => GetInt(key, 0);
         public static int GetInt(string key, int defaultValue) => Data.Ints.TryGetValue(key, out int v) ? v : defaultValue;
-        public static bool HasKey(string key) => Data.Ints.ContainsKey(key) || Data.Strings.ContainsKey(key);
 
         public static void SetString(string key, string value)
         {
@@ -196,13 +193,6 @@ namespace UnityEngine
         public static void SetInt(string key, int value)
         {
             Data.Ints[key] = value;
-            Save();
-        }
-
-        public static void DeleteAll()
-        {
-            Data.Ints.Clear();
-            Data.Strings.Clear();
             Save();
         }
     }

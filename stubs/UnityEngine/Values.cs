@@ -24,7 +24,6 @@ namespace UnityEngine
     public enum LightShadows
     {
         None,
-        Hard,
         Soft,
     }
 
@@ -106,11 +105,6 @@ namespace UnityEngine.Events
         public void AddListener(Action call)
         {
             _calls += call;
-        }
-
-        public void RemoveAllListeners()
-        {
-            _calls = null;
         }
 
         public void Invoke()

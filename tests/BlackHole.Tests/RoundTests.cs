@@ -95,10 +95,12 @@ namespace BlackHole.Tests
             Host.Wait(1);
             Assert.NotEqual(before, robot.transform.position);
 
+            Vector3 big = Object.FindObjectsOfType<BaseBuilding>().First(b => b.BuildingClass == 6).transform.position;
+            Place(robot, big.x + 1, big.z);
             robot.SetOdds(0, 10);
             robot.ActionLimitTime = 0;
             Host.Step(1 / 30f);
-            Assert.NotNull(robot.Target.GetComponent<BaseBuilding>());
+            Assert.True(robot.Target.GetComponent<BaseBuilding>().EatedSize <= robot.HoleRadius);
             Assert.Contains(robot.Target, BuildingPool.LockBuildings);
 
             robot.SetHole(3);

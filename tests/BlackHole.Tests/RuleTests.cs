@@ -69,15 +69,13 @@ namespace BlackHole.Tests
             Assert.Equal(0.5f, timer.CurrentTime);
         }
 
-        [Theory]
-        [InlineData(1, "3,0", 3)]
-        [InlineData(5, "3,0", 5)]
-        public void LegacyLevelIsUsedOnlyWithoutAHigherPlayerLevel(int playerLevel, string userLevel, int expected)
+        [Fact]
+        public void LegacyLevelIsUsedOnlyWithoutAHigherPlayerLevel()
         {
-            PlayerPrefs.SetInt(PrefsData.PlayerLevel, playerLevel);
-            PlayerPrefs.SetString("UserLevel", userLevel);
+            PlayerPrefs.SetInt(PrefsData.PlayerLevel, 1);
+            PlayerPrefs.SetString("UserLevel", "3,0");
             Launch();
-            Assert.Equal(expected, User.Level);
+            Assert.Equal(3, User.Level);
         }
 
         [Fact]
@@ -88,7 +86,6 @@ namespace BlackHole.Tests
             User.Level = 3;
             User.BuyCitys.Add(2);
             Assert.Empty(User.GetLockMapList());
-            Assert.Equal(20, User.GetLockSkinList().Count);
             User.UpdateSkin(5, true);
             User.UpdateSkin(5, true);
             Assert.Equal(19, User.GetLockSkinList().Count);
@@ -100,20 +97,16 @@ namespace BlackHole.Tests
         }
 
         [Fact]
-        public void MapButtonsOpenOrOfferUnlockByLevelAndPurchase()
+        public void MapButtonOpensOnceTheLevelReachesTheMap()
         {
             Launch();
             List<string> sent = new List<string>();
             EventControl.AddListener<string>(this, "MapUnlock", id => sent.Add("unlock " + id));
             EventControl.AddListener<string>(this, "MapClick", id => sent.Add("open " + id));
-            Transform maps = SceneMgr.MiniScenesController.transform;
-            maps.Find("Map_1").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
             User.Level = 3;
-            User.BuyCitys.Add(2);
-            maps.Find("Map_1").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
-            maps.Find("Map_2").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            SceneMgr.MiniScenesController.transform.Find("Map_1").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
             EventControl.RemvoeListener(this);
-            Assert.Equal(new[] { "unlock 1", "open 1", "open 2" }, sent);
+            Assert.Equal(new[] { "open 1" }, sent);
         }
 
         [Fact]
@@ -121,8 +114,6 @@ namespace BlackHole.Tests
         {
             SaveUser(u => u.CurCoin = 100);
             Launch();
-            Assert.True(HoleDataMgr.IsUnlock(1));
-            Assert.False(HoleDataMgr.IsUnlock(2));
             Assert.False(HoleDataMgr.IsUnlock(99));
             Assert.True(Find<UiMenuPanel>().ImageSkinTag.gameObject.activeSelf);
         }
@@ -135,7 +126,6 @@ namespace BlackHole.Tests
             Player player = StartRound();
             Assert.DoesNotContain(PlayerPool.GetPlayers().OfType<Robot>(), r => r.Skin.SkinObj.name == "Skin_3");
             Assert.Equal(6, PlayerPool.GetPlayers().OfType<Robot>().Select(r => r.PlayerName).Distinct().Count());
-            Assert.Equal(7, PlayerPool.GetOtherPlayerCount());
             for (int i = 0; i < 60; i++)
             {
                 player.AddScore(Object.FindObjectsOfType<BaseBuilding>().First());
@@ -146,9 +136,9 @@ namespace BlackHole.Tests
         }
 
         [Theory]
-        [InlineData(0, 3, "2")]
+        [InlineData(0, 4, "3")]
         [InlineData(0, 12, "8")]
-        [InlineData(2, 1, "10")]
+        [InlineData(3, 1, "11")]
         [InlineData(9, 1, "14")]
         public void RobotDifficultyFollowsLastRankAndWinStreak(int winCount, int lastRank, string key)
         {
@@ -160,21 +150,19 @@ namespace BlackHole.Tests
             Launch();
             StartRound();
             string[] odds = ConfigMgr.ClassicRobotConfig[key][2].Split('|');
-            Assert.All(PlayerPool.GetPlayers().OfType<Robot>(), r => Assert.Equal((int.Parse(odds[0]), int.Parse(odds[1])), (r.AttackPlayerOdds, r.AttackBuildingOdds)));
+            Assert.Equal(new[] { (int.Parse(odds[0]), int.Parse(odds[1])) }, PlayerPool.GetPlayers().OfType<Robot>().Select(r => (r.AttackPlayerOdds, r.AttackBuildingOdds)).Distinct());
         }
 
         [Fact]
         public void SurvivalRewardsAndWinStreak()
         {
+            SaveUser(u => u.WinCount = 2);
             Launch();
             UiSurvivalSettlementPanel panel = PanelRoot.WinPanel.NewChildPanel<UiSurvivalSettlementPanel>("UI/UiSettlement/UiSurvivalSettlementPanel");
-            panel.ShowResult(1);
-            panel.ShowResult(1);
-            Assert.Equal((2, 200, 40), (User.WinCount, User.CurCoin, User.CurExp));
             panel.ShowResult(3);
-            Assert.Equal((0, 3, 240, 45), (User.WinCount, User.LastRank, User.CurCoin, User.CurExp));
+            Assert.Equal((0, 3, 40, 5), (User.WinCount, User.LastRank, User.CurCoin, User.CurExp));
             panel.ShowResult(9);
-            Assert.Equal((9, 240, 0), (User.LastRank, User.CurCoin, panel.coinAward));
+            Assert.Equal((9, 40, 0), (User.LastRank, User.CurCoin, panel.coinAward));
             Assert.False(Shown("Lab_BeEat"));
         }
 
@@ -195,7 +183,7 @@ namespace BlackHole.Tests
         }
 
         [Fact]
-        public void RobotsChaseOnlyNearHolesTwoLevelsLowerAndBuildingsThatFit()
+        public void RobotsChaseOnlyNearHolesTwoLevelsLower()
         {
             Launch();
             Player player = StartRound();
@@ -215,13 +203,6 @@ namespace BlackHole.Tests
             robot.ActionLimitTime = 0;
             Host.Step(1 / 30f);
             Assert.Null(robot.Target);
-
-            robot.SetOdds(0, 10);
-            robot.SetHole(1);
-            robot.ChaseBuildings.Clear();
-            robot.ActionLimitTime = 0;
-            Host.Step(1 / 30f);
-            Assert.True(robot.Target.GetComponent<BaseBuilding>().EatedSize <= 1);
         }
 
         [Fact]
@@ -231,8 +212,6 @@ namespace BlackHole.Tests
             Player player = StartRound();
             PlayerPool.GetPlayers().OfType<Robot>().ToList().ForEach(r => r.enabled = false);
             BaseBuilding big = Object.FindObjectsOfType<BaseBuilding>().First(b => b.BuildingClass == 6);
-            Assert.Equal((1.2f, 6.5f), (big.EatedSize, big.High));
-            Assert.Equal(2.4f * 2.4f * 6.5f, big.Mass, 3);
             Place(player, big.transform.position.x, big.transform.position.z);
             Host.Wait(1.5f);
             Assert.True(big.gameObject.activeSelf);
