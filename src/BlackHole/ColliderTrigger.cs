@@ -27,12 +27,18 @@ namespace BlackHole
         }
         void OnTriggerStay(Collider c)
         {
-            // A dead hole releases anything it had claimed back to layer 8.
+            // A dead hole releases anything it had claimed back to layer 8, and its AI resumes
+            // (ships and dinosaurs are cars too).
             if (_player.IsDead)
             {
                 if (c.gameObject.layer == _player.gameObject.layer)
                 {
                     c.gameObject.layer = 8;
+                    CarActor car = c.gameObject.GetComponent<CarActor>();
+                    if (car != null)
+                    {
+                        car.StartAI();
+                    }
                 }
                 return;
             }

@@ -165,14 +165,22 @@ namespace BlackHole.Tests
             Player player = StartRound();
             Robot robot = Robot(0);
             robot.SetHole(3);
-            Place(robot, 100, 100);
-            Place(player, 100.5f, 100);
+            // A car the player has claimed drives on once the player is eaten.
+            CarActor car = Object.FindObjectOfType<CarActor>();
+            Place(robot, 200, 200);
+            Place(player, 100, 100);
+            car.transform.position = new Vector3(101.3f, 0, 100);
+            Host.Wait(2 / 30f);
+            Assert.Equal(player.gameObject.layer, car.gameObject.layer);
+            Place(robot, 97.2f, 100);
             Host.Step(1 / 30f);
             Assert.True(player.IsDead);
             Assert.True(player.transform.Find("Resurrection").gameObject.activeSelf);
             Place(robot, 200, 200);
             Host.Wait(5.1f);
             Assert.False(player.IsDead || player.transform.Find("Resurrection").gameObject.activeSelf);
+            Assert.Equal(LayerMgr.Building, car.gameObject.layer);
+            Assert.InRange(car.transform.position.z, 101, 111);
             Assert.NotNull(Find<UiPlayPanel>());
         }
 
