@@ -41,6 +41,7 @@ namespace BlackHole
         public void Record()
         {
             PlayerPrefs.SetString("HoleUserData", JsonUtility.ToJson(HoleDataMgr.UserData));
+            PlayerPrefs.Save();
         }
 
         //游戏开始时更改层级

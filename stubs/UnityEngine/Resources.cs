@@ -173,7 +173,7 @@ namespace UnityEngine
             }
         }
 
-        static void Save()
+        public static void Save()
         {
             Directory.CreateDirectory(Path.GetDirectoryName(_file));
             File.WriteAllText(_file, JsonSerializer.Serialize(_store));
