@@ -88,13 +88,13 @@ namespace BlackHole
 
         private static void LoginCount()
         {
-            // The invariant culture fixes the "M/d/yy" shape, so arr[1] is always the day of the
-            // month.
+            // The invariant culture fixes the "M/d/yy" shape: arr[0] the month, arr[1] the day of
+            // the month, arr[2] the year.
             string date = System.DateTime.Now.ToString("M/d/yy", System.Globalization.CultureInfo.InvariantCulture);
             string[] arr = date.Split('/');
-            // Only the day of the month is kept, e.g. the 5th of one month and the 5th of the next
-            // count as the same day and the daily counters are not reset.
-            int day = int.Parse(arr[1]);
+            // The date is kept as yyMMdd, so the 5th of one month and the 5th of the next are two
+            // days.
+            int day = int.Parse(arr[2]) * 10000 + int.Parse(arr[0]) * 100 + int.Parse(arr[1]);
             int curDay = HoleDataMgr.UserData.LoignTime;
             // On a new day the daily gift-coin and double-coin counters go back to zero and the
             // login count goes up by one.
