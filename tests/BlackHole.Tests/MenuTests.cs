@@ -50,7 +50,7 @@ namespace BlackHole.Tests
         [InlineData(false)]
         public void DailyLoginResetsCountersOnANewDayOnly(bool newDay)
         {
-            int today = int.Parse(DateTime.Now.ToString("yyMMdd"));
+            int today = int.Parse(DateTime.Now.ToString("yyMMdd", System.Globalization.CultureInfo.InvariantCulture));
             SaveUser(u =>
             {
                 u.LoignTime = !newDay ? today : today == 1 ? 2 : 1;
