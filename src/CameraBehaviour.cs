@@ -44,7 +44,7 @@ public class CameraBehaviour : MonoBehaviour
     {
         // Destroying the arrows here keeps them from outliving the camera on the UI canvas.
         OnGameOver();
-        SoulEngine.EventControl.RemvoeListener(this);
+        SoulEngine.EventControl.RemoveListener(this);
     }
 
     void OnGameStart(int value)

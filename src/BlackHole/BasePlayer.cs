@@ -73,7 +73,7 @@ namespace BlackHole
 
         protected virtual void OnDestroy()
         {
-            EventControl.RemvoeListener(this);
+            EventControl.RemoveListener(this);
         }
 
         /// <summary> SkinConfig columns: 2 the colour RRGGBB, 3 the trail flag. </summary>

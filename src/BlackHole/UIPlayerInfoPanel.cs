@@ -36,7 +36,7 @@ namespace BlackHole
 
             EventControl.AddListener(this, "CoinUpdate", UserCoinUpdate);
 
-            ScreenAdapter.Instance.ChangeTopAchor(Obj_Anchor_LeftUp.transform);
+            ScreenAdapter.Instance.ChangeTopAnchor(Obj_Anchor_LeftUp.transform);
         }
 
         private void UserCoinUpdate()

@@ -44,7 +44,7 @@ namespace BlackHole
         protected override void OnDestroy()
         {
             base.OnDestroy();
-            EventControl.RemvoeListener(this);
+            EventControl.RemoveListener(this);
         }
     }
 
@@ -107,7 +107,7 @@ namespace BlackHole
         protected override void OnDestroy()
         {
             base.OnDestroy();
-            EventControl.RemvoeListener(this);
+            EventControl.RemoveListener(this);
         }
     }
 
@@ -151,7 +151,7 @@ namespace BlackHole
         protected override void OnDestroy()
         {
             base.OnDestroy();
-            EventControl.RemvoeListener(this);
+            EventControl.RemoveListener(this);
         }
     }
 }

@@ -32,8 +32,8 @@ namespace BlackHole
         protected override void Start()
         {
             base.Start();
-            ScreenAdapter.Instance.ChangeTopAchor(UiMenuPanel.UserExpPanel.transform, 0);
-            ScreenAdapter.Instance.ChangeTopAchor(UiMenuPanel.ObjAnchorRightUp.transform);
+            ScreenAdapter.Instance.ChangeTopAnchor(UiMenuPanel.UserExpPanel.transform, 0);
+            ScreenAdapter.Instance.ChangeTopAnchor(UiMenuPanel.ObjAnchorRightUp.transform);
             LoginCount();
         }
 
@@ -228,7 +228,7 @@ namespace BlackHole
         {
             base.OnDestroy();
             // Removes every listener this object added so no event calls into a destroyed object.
-            EventControl.RemvoeListener(this);
+            EventControl.RemoveListener(this);
         }
     }
 }

@@ -288,7 +288,7 @@ namespace BlackHole
             adsDoneState = false;
                 
             base.OnDestroy();
-            EventControl.RemvoeListener(this);
+            EventControl.RemoveListener(this);
         }
     }
 }

@@ -40,7 +40,7 @@ namespace SoulEngine
         }
 
         /// <summary> Drops every listener of the owner. </summary>
-        public static void RemvoeListener(object owner)
+        public static void RemoveListener(object owner)
         {
             foreach (Listener listener in _listeners.FindAll(l => l.Owner == owner))
             {

@@ -27,7 +27,7 @@ namespace BlackHole.Tests
             PlayerPool.Clear();
             foreach (SceneMgr mgr in Object.FindObjectsOfType<SceneMgr>())
             {
-                EventControl.RemvoeListener(mgr);
+                EventControl.RemoveListener(mgr);
             }
             Host.Reset();
             UnityEngine.Random.InitState(7);

@@ -22,12 +22,12 @@ namespace BlackHole.Tests
             EventControl.AddListener<int>(second, "Rule", v =>
             {
                 calls.Add("second " + v);
-                EventControl.RemvoeListener(first);
+                EventControl.RemoveListener(first);
             });
             EventControl.AddListener<int>(first, "Rule", v => calls.Add("third " + v));
             EventControl.Dispatch<int>(this, "Rule", 1);
             EventControl.Dispatch<int>(this, "Rule", 2);
-            EventControl.RemvoeListener(second);
+            EventControl.RemoveListener(second);
             EventControl.Dispatch<int>(this, "Rule", 3);
             Assert.Equal(new[] { "first 1", "second 1", "second 2" }, calls);
         }
@@ -105,7 +105,7 @@ namespace BlackHole.Tests
             EventControl.AddListener<string>(this, "MapClick", id => sent.Add("open " + id));
             User.Level = 3;
             SceneMgr.MiniScenesController.transform.Find("Map_1").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
-            EventControl.RemvoeListener(this);
+            EventControl.RemoveListener(this);
             Assert.Equal(new[] { "open 1" }, sent);
         }
 

@@ -95,7 +95,7 @@ namespace SoulEngine.UI
     {
         public const int NotchHeight = 80;
 
-        public void ChangeTopAchor(Transform target, int offset = NotchHeight)
+        public void ChangeTopAnchor(Transform target, int offset = NotchHeight)
         {
             if (Screen.height > 2 * Screen.width)
             {
