@@ -100,15 +100,15 @@ public class CameraBehaviour : MonoBehaviour
     void Update()
     {
         Vector3 rayPoint = _player.position + rayOffset;
-        Vector3 oyfsetCamera = rayPoint - _transform.position;
+        Vector3 offsetCamera = rayPoint - _transform.position;
         var distance = Vector3.Distance(_transform.position, rayPoint);
         // Stops the ray short of the player: with distancePercent 80 and a 30-unit gap, only the
         // first 24 units are tested.
         var targetDistance = distance / 100 * distancePercent;
-        var targetPoint = _transform.position + targetDistance / distance * oyfsetCamera;
+        var targetPoint = _transform.position + targetDistance / distance * offsetCamera;
         var distance2 = Vector3.Distance(_transform.position, targetPoint);
         // Every hit is collected, so all buildings along the ray fade, not just the nearest.
-        var rayHit = Physics.RaycastAll(_transform.position, oyfsetCamera, distance2);
+        var rayHit = Physics.RaycastAll(_transform.position, offsetCamera, distance2);
         foreach (var hit in rayHit)
         {
             string tag = hit.collider.gameObject.tag;

@@ -95,10 +95,10 @@ namespace BlackHole
                 {
                     ship.ReStart();
                 }
-                DinosaurTrigger dinsaor = c.gameObject.GetComponent<DinosaurTrigger>();
-                if (dinsaor != null)
+                DinosaurTrigger dinosaur = c.gameObject.GetComponent<DinosaurTrigger>();
+                if (dinosaur != null)
                 {
-                    dinsaor.ReStart();
+                    dinosaur.ReStart();
                 }
             }
             else

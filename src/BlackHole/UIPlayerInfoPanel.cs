@@ -14,7 +14,7 @@ namespace BlackHole
     /// </summary>
     public  class UIPlayerInfoPanel:UiPanel
     {
-        public Transform TrBedge;
+        public Transform TrBadge;
         public Image ExpSlider;
         public int DuanWei;
         public Text Lab_Coin;
@@ -24,12 +24,12 @@ namespace BlackHole
         public int Level;
         public int CurExp;
         public int UpLevelNeedExp;
-        public string Bedge;
+        public string Badge;
         protected override void Awake()
         {
             base.Awake();
             Lab_Coin = UIComponents["Lab_Coin"] as Text;
-            TrBedge = UIComponents["Tr_Bedge"] as Transform;
+            TrBadge = UIComponents["Tr_Bedge"] as Transform;
             ExpSlider = UIComponents["Img_Exp"] as Image;
 
             Obj_Anchor_LeftUp = UIComponents["Obj_Anchor_LeftUp"] as GameObject;
@@ -60,7 +60,7 @@ namespace BlackHole
             if (ConfigMgr.UserLevelConfig.ContainsKey(Level.ToString()))
             {
                 UpLevelNeedExp = int.Parse(ConfigMgr.UserLevelConfig[Level.ToString()][1]);
-                Bedge = ConfigMgr.UserLevelConfig[Level.ToString()][2];
+                Badge = ConfigMgr.UserLevelConfig[Level.ToString()][2];
             }
            
             // Runs at most once per call, so exp enough for two levels carries the rest until the
@@ -93,7 +93,7 @@ namespace BlackHole
             {
                 return;
             }
-            SetDuanweiAndXing(TrBedge, level);
+            SetDuanweiAndXing(TrBadge, level);
             // maxExp of 0 gives infinity or NaN for the fill amount.
             ExpSlider.fillAmount = curExp *1f  / maxExp;
             Lab_Coin.text = HoleDataMgr.UserData.CurCoin.ToString();

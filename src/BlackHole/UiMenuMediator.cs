@@ -15,7 +15,7 @@ namespace BlackHole
     {
         public UiMenuPanel UiMenuPanel;
         public HoleSkin Skin;
-        public string Bedge;
+        public string Badge;
         public int tempSkinId;
 
         protected override void Awake()
@@ -171,19 +171,19 @@ namespace BlackHole
             // Trial skin use is cleared on every call, even when no trial panel is shown.
             CommonData.IsTryUsingSkin = false;
             bool result = false;
-            List<int> lookSkinList = HoleDataMgr.UserData.GetLockSkinList();
+            List<int> lockSkinList = HoleDataMgr.UserData.GetLockSkinList();
 
             Debug.Log(" PlaySkinGameCount ==== " + CommonData.PlaySkinGameCount);
-            Debug.Log(" lockSkinList ==== " + lookSkinList.Count);
+            Debug.Log(" lockSkinList ==== " + lockSkinList.Count);
 
             // The offer needs a bought map, a locked skin, a play count that is a non-zero
             // multiple of 3 and a ready ad.
-            if (HoleDataMgr.UserData.IsBuyCity(mapId) && lookSkinList.Count > 0 && CommonData.PlaySkinGameCount > 0 && CommonData.PlaySkinGameCount % 3 == 0 && Singleton<AdsManager>.Instance.AdsReady(Singleton<AdsManager>.Instance.pifushiwan))
+            if (HoleDataMgr.UserData.IsBuyCity(mapId) && lockSkinList.Count > 0 && CommonData.PlaySkinGameCount > 0 && CommonData.PlaySkinGameCount % 3 == 0 && Singleton<AdsManager>.Instance.AdsReady(Singleton<AdsManager>.Instance.pifushiwan))
             {
                 Debug.Log(" 弹出试玩皮肤界面 ==== ");
                 // 弹出试玩皮肤界面
                 result = true;
-                int skinId = lookSkinList[Random.Range(0, lookSkinList.Count)];
+                int skinId = lockSkinList[Random.Range(0, lockSkinList.Count)];
                 UiGiftSkinPanel tryChildPanel = UiMenuPanel.NewChildPanel<UiGiftSkinPanel>("UI/UiMenu/SecondPanel/UiGiftSkinPanel", LoadType.Resources);
                 tryChildPanel.Init(mapId, skinId, "pifushiwan");
             }

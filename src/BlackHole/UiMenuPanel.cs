@@ -249,9 +249,9 @@ namespace BlackHole
             SceneMgr.Instance.FollowCamera.ActiveGrey(false);
             CommonData.IsTryLockMap = false;
             Mediator.RandomEnableActiveBtn();
-            // Resets the free-coin limit to 5 each time the menu shows; ShwIOS sets 8 instead.
+            // Resets the free-coin limit to 5 each time the menu shows; ShowIOS sets 8 instead.
             CommonData.FreeCoinCount = 5;
-            // The ad-removal button is hidden on every show; only ShwIOS can turn it back on.
+            // The ad-removal button is hidden on every show; only ShowIOS can turn it back on.
             Btn_RemoveAds.gameObject.SetActive(false);
             // The return-to-menu video ad plays only after a result screen, after more than 2
             // games and with an ad ready; the flag is cleared right after, so it plays at most
@@ -284,7 +284,7 @@ namespace BlackHole
 
         //--------------------new  ui 调整 ------
 
-        private void ShwIOS()
+        private void ShowIOS()
         {
             CommonData.FreeCoinCount = 8;
             Btn_RemoveAds.SetActive(HoleDataMgr.UserData.RemoveAds == 0);

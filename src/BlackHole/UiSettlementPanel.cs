@@ -39,7 +39,7 @@ namespace BlackHole
 
             // The continue button sits lower when the double-coin video button is visible, so both
             // stay on screen without overlapping.
-            if (AdsManager.Instance.AdsReady(AdsManager.Instance.jiagnlifanbei))
+            if (AdsManager.Instance.AdsReady(AdsManager.Instance.jianglifanbei))
             {
                 Btn_LookAt.gameObject.SetActive(true);
                 AnimMgr.Enlarge(Btn_LookAt.transform,1.2f,0.5f);
@@ -128,7 +128,7 @@ namespace BlackHole
             //点击翻倍
             if(btn.name == "Btn_LookAt")
             {
-                AdsManager.Instance.ShowAds(AdsManager.Instance.jiagnlifanbei);
+                AdsManager.Instance.ShowAds(AdsManager.Instance.jianglifanbei);
             }
 
             //点击返回

@@ -41,7 +41,7 @@ namespace BlackHole
             Btn_LookAt = (Button)UIComponents["Btn_LookAt"];
             Btn_Continue = (Button)UIComponents["Btn_Continue"];
             Btn_Return = (Button)UIComponents["Btn_Return"];
-            if (AdsManager.Instance.AdsReady(AdsManager.Instance.jiagnlifanbei))
+            if (AdsManager.Instance.AdsReady(AdsManager.Instance.jianglifanbei))
             {
                 Btn_LookAt.gameObject.SetActive(true);
                 AnimMgr.Enlarge(Btn_LookAt.transform, 1.2f, 0.5f);
@@ -113,7 +113,7 @@ namespace BlackHole
             //点击翻倍
             if (btn.name == "Btn_LookAt")
             {
-                AdsManager.Instance.ShowAds(AdsManager.Instance.jiagnlifanbei);
+                AdsManager.Instance.ShowAds(AdsManager.Instance.jianglifanbei);
             }
 
             //点击返回

@@ -25,7 +25,7 @@ public class AdsManager : Singleton<AdsManager>
     public AdsItem gongnengjian = new AdsItem("gongnengjian");
     public AdsItem shipinchaping = new AdsItem("shipinchaping");
     public AdsItem adsIos6 = new AdsItem("adsIos6");
-    public AdsItem jiagnlifanbei = new AdsItem("jiagnlifanbei", "Ads_DoubleCoinAward");
+    public AdsItem jianglifanbei = new AdsItem("jiagnlifanbei", "Ads_DoubleCoinAward");
     public AdsItem zailaiyiju = new AdsItem("zailaiyiju");
     public AdsItem jixuyouxi = new AdsItem("jixuyouxi");
     public AdsItem jiesuanjiemian = new AdsItem("jiesuanjiemian");

@@ -23,9 +23,9 @@ namespace BlackHole.Tests
             });
             Launch();
             Assert.Equal("120", Text("Lab_Coin"));
-            Transform bedge = Find<UIPlayerInfoPanel>().TrBedge;
-            Assert.True(bedge.Find("2").gameObject.activeSelf);
-            Assert.Equal(2, Enumerable.Range(0, 3).Count(i => bedge.Find("2").GetChild(i).gameObject.activeSelf));
+            Transform badge = Find<UIPlayerInfoPanel>().TrBadge;
+            Assert.True(badge.Find("2").gameObject.activeSelf);
+            Assert.Equal(2, Enumerable.Range(0, 3).Count(i => badge.Find("2").GetChild(i).gameObject.activeSelf));
             Assert.Equal(7 / 35f, Find<UIPlayerInfoPanel>().ExpSlider.fillAmount, 3);
             Assert.Equal("Neo", Find<InputField>().text);
             Assert.True(Shown("Obj_ModeTag2") && !Shown("Obj_ModeTag1"));
