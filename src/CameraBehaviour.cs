@@ -20,7 +20,7 @@ public class CameraBehaviour : MonoBehaviour
     [Range(0, 100)]
     public float distancePercent = 80;
     private bool _respawnArrow = true;
-    Dictionary<BlackHole.BasePlayer, GameObject> _dict = new Dictionary<BlackHole.BasePlayer, GameObject>();
+    Dictionary<BlackHole.BasePlayer, GameObject> _arrows = new Dictionary<BlackHole.BasePlayer, GameObject>();
     void Start()
     {
         _transform = transform;
@@ -55,11 +55,11 @@ public class CameraBehaviour : MonoBehaviour
     void OnGameOver()
     {
         _respawnArrow = false;
-        foreach (var item in _dict)
+        foreach (var item in _arrows)
         {
             Destroy(item.Value);
         }
-        _dict.Clear();
+        _arrows.Clear();
     }
 
     void OnTriggerStay(Collider c)
@@ -147,34 +147,34 @@ public class CameraBehaviour : MonoBehaviour
         {
             return;
         }
-        foreach (BlackHole.BasePlayer p2 in BlackHole.PlayerPool.GetPlayers())
+        foreach (BlackHole.BasePlayer rival in BlackHole.PlayerPool.GetPlayers())
         {
-            if (p2.Equals(player))
+            if (rival.Equals(player))
             {
                 continue;
             }
             // No new arrows are made after GameOver until the next GameStart sets _respawnArrow
             // again.
-            if (!_dict.ContainsKey(p2) && _respawnArrow)
+            if (!_arrows.ContainsKey(rival) && _respawnArrow)
             {
                 var ui = Instantiate(arrowPrefab, SoulEngine.UiRoot.uiRoot.UiCanvas.transform);
                 ui.transform.SetAsFirstSibling();
-                ui.GetComponentInChildren<UnityEngine.UI.Image>().color = p2.SkinColor;
-                _dict.Add(p2, ui);
+                ui.GetComponentInChildren<UnityEngine.UI.Image>().color = rival.SkinColor;
+                _arrows.Add(rival, ui);
             }
             // Guards the lookups below; with _respawnArrow false and the dictionary emptied, no
             // arrow is touched.
-            if (_dict != null && _dict.Count > 0)
+            if (_arrows != null && _arrows.Count > 0)
             {
-                if (p2.IsDead)
+                if (rival.IsDead)
                 {
-                    _dict[p2].SetActive(false);
+                    _arrows[rival].SetActive(false);
                     continue;
                 }
-                SetOthersAt(player.transform.position, p2.transform.position, _dict[p2]);
-                var inView = IsInViewport(p2.transform.position);
+                SetOthersAt(player.transform.position, rival.transform.position, _arrows[rival]);
+                var inView = IsInViewport(rival.transform.position);
                 // The arrow shows only while the rival is off screen.
-                _dict[p2].SetActive(!inView);
+                _arrows[rival].SetActive(!inView);
             }
         }
     }

@@ -10,8 +10,8 @@ namespace BlackHole
     {
         BasePlayer _player;
         System.Action<BaseBuilding> _onTriggerExitCallBack;
-        Rigidbody _r;
-        BaseBuilding _script;
+        Rigidbody _rigidbody;
+        BaseBuilding _building;
         /// <summary>
         /// Recorded on entry but not read elsewhere in this class.
         /// </summary>
@@ -42,21 +42,21 @@ namespace BlackHole
                 }
                 return;
             }
-            _r = c.GetComponent<Rigidbody>();
-            if (_r != null)
+            _rigidbody = c.GetComponent<Rigidbody>();
+            if (_rigidbody != null)
             {
                 // Pulls the body down with force proportional to its mass, so every size sinks at
                 // the same acceleration.
-                _r.AddForce(Vector3.down * 100 * _r.mass);
-                _r.isKinematic = false;
+                _rigidbody.AddForce(Vector3.down * 100 * _rigidbody.mass);
+                _rigidbody.isKinematic = false;
             }
-            _script = c.gameObject.GetComponent<BaseBuilding>();
+            _building = c.gameObject.GetComponent<BaseBuilding>();
             // Only objects whose EatedSize fits within HoleRadius are claimed; larger ones are
             // pushed but stay on their layer.
-            if (_script != null && _player.HoleRadius >= _script.EatedSize)
+            if (_building != null && _player.HoleRadius >= _building.EatedSize)
             {
                 c.gameObject.layer = _player.gameObject.layer;
-                _script.CurLayer = _player.gameObject.layer;
+                _building.CurLayer = _player.gameObject.layer;
                 CarActor car = c.gameObject.GetComponent<CarActor>();
                 if (car != null)
                 {

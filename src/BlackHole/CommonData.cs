@@ -76,11 +76,11 @@ namespace BlackHole
         public const string PlayerLevel = "PlayerLevel";
         public const string LoginCount = "LoginCount";
         public const string MaxScore = "MaxScore";
-        public const string Skin12 = "Skin12";
-        public const string Skin13 = "Skin13";
-        public const string Skin14 = "Skin14";
-        public const string Skin15 = "Skin15";
-        public const string Skin16 = "Skin16";
+        public const string EateLouMaxCount = "Skin12";
+        public const string EateCarMaxCount = "Skin13";
+        public const string EatePeopleMaxCount = "Skin14";
+        public const string EatePoliceMaxCount = "Skin15";
+        public const string KillMaxCount = "Skin16";
         public const string GameModel = "GameModel";
     }
 
@@ -141,12 +141,12 @@ namespace BlackHole
                 UserData.CurCoin = UnityEngine.PlayerPrefs.GetInt("PlayerCurCoin", 0);
                 UserData.LoignTime = UnityEngine.PlayerPrefs.GetInt(PrefsData.LoginData, 0);
                 UserData.LoignCount = UnityEngine.PlayerPrefs.GetInt(PrefsData.LoginCount, 0);
-                // The SkinN keys hold record counts, not skins.
-                UserData.EateLouMaxCount = UnityEngine.PlayerPrefs.GetInt(PrefsData.Skin12);
-                UserData.EateCarMaxCount = UnityEngine.PlayerPrefs.GetInt(PrefsData.Skin13);
-                UserData.EatePeopleMaxCount = UnityEngine.PlayerPrefs.GetInt(PrefsData.Skin14);
-                UserData.EatePoliceMaxCount = UnityEngine.PlayerPrefs.GetInt(PrefsData.Skin15);
-                UserData.KillMaxCount = UnityEngine.PlayerPrefs.GetInt(PrefsData.Skin16);
+                // The records were kept under the keys Skin12 to Skin16.
+                UserData.EateLouMaxCount = UnityEngine.PlayerPrefs.GetInt(PrefsData.EateLouMaxCount);
+                UserData.EateCarMaxCount = UnityEngine.PlayerPrefs.GetInt(PrefsData.EateCarMaxCount);
+                UserData.EatePeopleMaxCount = UnityEngine.PlayerPrefs.GetInt(PrefsData.EatePeopleMaxCount);
+                UserData.EatePoliceMaxCount = UnityEngine.PlayerPrefs.GetInt(PrefsData.EatePoliceMaxCount);
+                UserData.KillMaxCount = UnityEngine.PlayerPrefs.GetInt(PrefsData.KillMaxCount);
                 UserData.setting.ShockOpen = UnityEngine.PlayerPrefs.GetInt("ShockOpen", 1);
                 UserData.setting.GraphicLevel = UnityEngine.PlayerPrefs.GetInt("GraphicLevel", 3);
                 UserData.GameModel = UnityEngine.PlayerPrefs.GetInt(PrefsData.GameModel, 1);

@@ -15,7 +15,7 @@ namespace BlackHole
 
         //Layer 10 player: human; layer 11 default : robot
         private static List<string> _randomNameList = new List<string>();
-        private static List<int> _randomColorList = new List<int>();
+        private static List<int> _randomSkinList = new List<int>();
 
         public enum PlayerType
         {
@@ -96,7 +96,7 @@ namespace BlackHole
                 // the same skin.
                 if(CommonData.GameMode==1)
                 {
-                    _randomColorList.Remove(curSkin);
+                    _randomSkinList.Remove(curSkin);
                 }
 
             }
@@ -146,7 +146,7 @@ namespace BlackHole
             }
             _playerBuffer.Clear();
             _randomNameList.Clear();
-            _randomColorList.Clear();
+            _randomSkinList.Clear();
         }
 
         /// <summary>
@@ -186,9 +186,9 @@ namespace BlackHole
         /// </summary>
         public static int GetRandomSkin()
         {
-            int index = Random.Range(0, _randomColorList.Count);
-            int value = _randomColorList[index];
-            _randomColorList.Remove(value);
+            int index = Random.Range(0, _randomSkinList.Count);
+            int value = _randomSkinList[index];
+            _randomSkinList.Remove(value);
 
             return value;
         }
@@ -216,7 +216,7 @@ namespace BlackHole
 
         private static void InitRandomSkinList()
         {
-            if(_randomColorList.Count > 0)
+            if(_randomSkinList.Count > 0)
             {
                 return;
             }
@@ -225,7 +225,7 @@ namespace BlackHole
             // entries give skins 0..8.
             for (int i = 0; i < ConfigMgr.SkinConfig.Count-1; i++)
             {
-                _randomColorList.Add(i);
+                _randomSkinList.Add(i);
             }
 
         }

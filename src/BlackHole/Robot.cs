@@ -201,12 +201,12 @@ namespace BlackHole
                 }
             }
             players.Sort(ToCompare);
-            foreach (DistanceData tr in players)
+            foreach (DistanceData data in players)
             {
                 // Chases only holes at least two levels lower, nearest first.
-                if (tr.tr.GetComponent<BasePlayer>().HoleLevel < HoleLevel - 1)
+                if (data.tr.GetComponent<BasePlayer>().HoleLevel < HoleLevel - 1)
                 {
-                    return tr.tr;
+                    return data.tr;
                 }
             }
             return null;

@@ -113,8 +113,8 @@ namespace BlackHole
                 robot.SetHole(1);
                 robot.gameObject.name = "robot:" + (i-2);
 
-                string tmp = configStr[i];
-                robot.SetOdds(int.Parse(tmp.Split('|')[0]), int.Parse(tmp.Split('|')[1]));
+                string odds = configStr[i];
+                robot.SetOdds(int.Parse(odds.Split('|')[0]), int.Parse(odds.Split('|')[1]));
             }
         }
 

@@ -114,9 +114,8 @@ namespace BlackHole
             // Every button in the grid is hidden first, then only the free-coin and free-skin
             // buttons are turned back on, so the share button stays hidden.
             UnityExtend.HideAllChild(UiMenuPanel.Tr_BtnsGrid);
-            // Despite the name, this is true when skin 16 is already owned, and the free-skin
-            // button only shows while it is not.
-            bool isSkinLocked = HoleDataMgr.UserData.IsGetSkin(16);
+            // The free-skin button only shows while skin 16 is not owned yet.
+            bool isSkinOwned = HoleDataMgr.UserData.IsGetSkin(16);
             UiMenuPanel.Btn_Share.gameObject.SetActive(false);
             // The free-coin button needs a ready rewarded ad and fewer gifts today than
             // CommonData.FreeCoinCount, e.g. 5 gifts of a limit of 5 hides it.
@@ -130,7 +129,7 @@ namespace BlackHole
                 UiMenuPanel.Btn_FreeCoin.gameObject.SetActive(true);
             }
 
-            if (!isSkinLocked && Singleton<AdsManager>.Instance.AdsReady(Singleton<AdsManager>.Instance.getSkinAds))
+            if (!isSkinOwned && Singleton<AdsManager>.Instance.AdsReady(Singleton<AdsManager>.Instance.getSkinAds))
             {
                 UiMenuPanel.Btn_FreeSkin.gameObject.SetActive(true);
             }

@@ -170,7 +170,7 @@ namespace BlackHole.Tests
             PlayerPrefs.SetString("UserLevel", "9,0");
             PlayerPrefs.SetInt("PlayerCurCoin", 300);
             PlayerPrefs.SetString("PlayerName", "Old");
-            PlayerPrefs.SetInt(PrefsData.Skin12, 7);
+            PlayerPrefs.SetInt(PrefsData.EateLouMaxCount, 7);
             PlayerPrefs.SetInt("GraphicLevel", 1);
             Launch();
             Assert.Equal((4, 300, "Old", 7, 1), (User.Level, User.CurCoin, User.UserName, User.EateLouMaxCount, User.setting.GraphicLevel));
