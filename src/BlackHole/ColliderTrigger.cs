@@ -33,7 +33,7 @@ namespace BlackHole
             {
                 if (c.gameObject.layer == _player.gameObject.layer)
                 {
-                    c.gameObject.layer = 8;
+                    c.gameObject.layer = LayerMgr.Building;
                     CarActor car = c.gameObject.GetComponent<CarActor>();
                     if (car != null)
                     {
@@ -103,7 +103,7 @@ namespace BlackHole
             }
             else
             {
-                c.gameObject.layer = 8;
+                c.gameObject.layer = LayerMgr.Building;
                 CarActor car = c.gameObject.GetComponent<CarActor>();
                 if (car != null)
                 {

@@ -42,11 +42,11 @@ namespace BlackHole
                 tr.gameObject.SetActive(true);
                 // Ticks every 0.1s for 5s; the label counts 5 down to 1, e.g. at CurrentTime 2.3
                 // it shows (int)2.7 + 1 = 3.
-                _downTimer.StartInvokeRepeating(5f, 0.1f, () =>
+                _downTimer.StartInvokeRepeating(CommonData.ResurrectionTime, 0.1f, () =>
                   {
-                      tr.GetImageByName("DownTime").fillAmount = _downTimer.CurrentTime / 5f;
-                      tr.GetTextByName("DownTimeLabel").text = (int)(5 - _downTimer.CurrentTime) + 1 + string.Empty;
-                      if (_downTimer.CurrentTime >= 5)
+                      tr.GetImageByName("DownTime").fillAmount = _downTimer.CurrentTime / CommonData.ResurrectionTime;
+                      tr.GetTextByName("DownTimeLabel").text = (int)(CommonData.ResurrectionTime - _downTimer.CurrentTime) + 1 + string.Empty;
+                      if (_downTimer.CurrentTime >= CommonData.ResurrectionTime)
                       {
                           _downTimer.CancelInvoke();
                           tr.gameObject.SetActive(false);

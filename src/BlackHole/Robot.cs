@@ -28,7 +28,7 @@ namespace BlackHole
             base.Awake();
             this.IsMoving = false;
             // Picks a level within -3..+3 of the stored PlayerLevel, clamped to 1..21.
-            this.PlayerLevel = UnityEngine.Random.Range(-3, 4) + PlayerPrefs.GetInt("PlayerLevel", 1);
+            this.PlayerLevel = UnityEngine.Random.Range(-3, 4) + PlayerPrefs.GetInt(PrefsData.PlayerLevel, 1);
             if (PlayerLevel <= 0)
             {
                 this.PlayerLevel = 1;
@@ -60,7 +60,7 @@ namespace BlackHole
         {
             this.IsMoving = true;
             // Speed rises 0.5 per hole level: level 5 gives 10 + 4 * 0.5 = 12.
-            MoveSpeed = 10 + (HoleLevel - 1) * 0.5f;
+            MoveSpeed = CommonData.MinMoveSpeed + (HoleLevel - 1) * CommonData.AddMoveSpeed;
             // RandAction is 0..9, so odds values act as chances out of 10; a player chase is tried
             // before buildings.
             this.RandAction = UnityEngine.Random.Range(0, 10);

@@ -68,7 +68,7 @@ namespace BlackHole
             // Every hole in the match spawns around this one randomly chosen node.
             Vector3 randomEmitNodePosition = emitNodes.GetChild(Random.Range(0, emitNodes.childCount)).position;
 
-            Player = (Player)PlayerPool.LoadPlayer(10, PlayerPool.PlayerType.player);
+            Player = (Player)PlayerPool.LoadPlayer(LayerMgr.Player, PlayerPool.PlayerType.player);
             Player.gameObject.name = "Player";
             Player.transform.position = SceneTools.GetCreatePosition(randomEmitNodePosition).position;
 			// The human must be created before robots so it takes its skin out of the robot pool
@@ -108,7 +108,7 @@ namespace BlackHole
                 if (CommonData.GameMode == 1 && i > 7)
                     continue;
 
-                Robot robot = (Robot)PlayerPool.LoadPlayer(11+(i-2), PlayerPool.PlayerType.robot);
+                Robot robot = (Robot)PlayerPool.LoadPlayer(LayerMgr.Robot + (i-2), PlayerPool.PlayerType.robot);
                 robot.transform.position =  SceneTools.GetCreatePosition(randomEmitNodePosition).position;
                 robot.SetHole(1);
                 robot.gameObject.name = "robot:" + (i-2);

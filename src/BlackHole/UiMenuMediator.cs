@@ -114,8 +114,8 @@ namespace BlackHole
             // Every button in the grid is hidden first, then only the free-coin and free-skin
             // buttons are turned back on, so the share button stays hidden.
             UnityExtend.HideAllChild(UiMenuPanel.Tr_BtnsGrid);
-            // The free-skin button only shows while skin 16 is not owned yet.
-            bool isSkinOwned = HoleDataMgr.UserData.IsGetSkin(16);
+            // The free-skin button only shows while the ad skin is not owned yet.
+            bool isSkinOwned = HoleDataMgr.UserData.IsGetSkin(CommonData.WatchAdsSkin);
             UiMenuPanel.Btn_Share.gameObject.SetActive(false);
             // The free-coin button needs a ready rewarded ad and fewer gifts today than
             // CommonData.FreeCoinCount, e.g. 5 gifts of a limit of 5 hides it.

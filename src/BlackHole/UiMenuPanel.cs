@@ -169,7 +169,7 @@ namespace BlackHole
                 UiGiftSkinPanel giftPanel = NewChildPanel<UiGiftSkinPanel>("UI/UiMenu/SecondPanel/UiGiftSkinPanel", LoadType.Resources);
                 // Always offers skin 16, the same skin RandomEnableActiveBtn checks before showing
                 // this button.
-                giftPanel.Init(CommonData.CurMapId, 16, "mingripifu");
+                giftPanel.Init(CommonData.CurMapId, CommonData.WatchAdsSkin, "mingripifu");
             }
             if (btn.name == "Btn_FreeCoin")
             {
@@ -273,8 +273,8 @@ namespace BlackHole
             {
                 // Pending share reward: tells listeners skin 20 is unlocked, grants it, saves,
                 // then clears the flag so it is given once.
-                EventControl.Dispatch<int>(UnitySingleton<UiManager>.Instance, "Skin_Unlock", 20);
-                HoleDataMgr.UserData.UpdateSkin(20, true);
+                EventControl.Dispatch<int>(UnitySingleton<UiManager>.Instance, "Skin_Unlock", CommonData.ShareGiftSkin);
+                HoleDataMgr.UserData.UpdateSkin(CommonData.ShareGiftSkin, true);
                 SceneMgr.Instance.Record();
                 CommonData.ShowShareSkinDialog = false;
             }
