@@ -20,8 +20,6 @@ public class SceneTools : MonoBehaviour
 	private List<Transform> _createPositions = new List<Transform>();
     private List<Transform> _buildBuffer = new List<Transform>();
 
-    private BlackHole.BaseBuilding tmpBuilding;
-
     private void Awake()
     {
         // Registers before building setup so SceneMgr has its tools even if it found none in its
@@ -138,7 +136,6 @@ public class SceneTools : MonoBehaviour
 				}
 				t.gameObject.layer = BlackHole.LayerMgr.Building;
 				t.tag = "building";
-				int index = int.Parse(strKey);
 
                 //计算刚体质量
                 rigidbody.mass = t.GetComponent<BlackHole.BaseBuilding>().Mass;
@@ -163,12 +160,12 @@ public class SceneTools : MonoBehaviour
             {
                 continue;
             }
-            tmpBuilding = t.GetComponent<BlackHole.BaseBuilding>();
+            BlackHole.BaseBuilding building = t.GetComponent<BlackHole.BaseBuilding>();
 
-            if(tmpBuilding != null)
+            if(building != null)
 			{
-                if((tmpBuilding.High <=6 && level>= 10)
-					|| (tmpBuilding.High <= 10 && level >= 15) || level<=0)
+                if((building.High <=6 && level>= 10)
+					|| (building.High <= 10 && level >= 15) || level<=0)
 				{
                     if (t.gameObject.GetComponent<MeshRenderer>() != null)
                     {

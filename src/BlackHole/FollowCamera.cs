@@ -68,8 +68,7 @@ namespace BlackHole
             SceneCamera.transform.DORotate(cameraLocalEuler, 0.2f).SetEase(Ease.Linear);
             SceneCamera.fieldOfView = float.Parse(strs[4]);
             // Shadow range grows with level: level 3 gives 3 * 20 + 60 = 120.
-            float dis = level * 20 + 60;
-            QualitySettings.shadowDistance = dis;
+            QualitySettings.shadowDistance = level * 20 + 60;
         }
         public void ActiveGrey(bool state)
         {

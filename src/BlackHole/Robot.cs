@@ -159,9 +159,8 @@ namespace BlackHole
                     continue;
                 }
                 DistanceData data = new DistanceData();
-                float tmpDist = Vector3.Distance(ChaseBuildings[i].position, this.transform.position);
                 data.tr = ChaseBuildings[i];
-                data.Distance = tmpDist;
+                data.Distance = Vector3.Distance(ChaseBuildings[i].position, this.transform.position);
                 buildings.Add(data);
             }
             buildings.Sort(ToCompare);

@@ -69,9 +69,8 @@ namespace BlackHole
             Lab_RemoveAds = UIComponents["Lab_RemoveAds"] as Text;
 
             ImageSkinTag = UIComponents["Img_SkinTag"] as Image;
-            string str = MultiLanguageMgr.GetText(10011);
             // An empty stored name falls back to localized text 10011.
-            InputName.text = string.IsNullOrEmpty(HoleDataMgr.UserData.UserName) ? str : HoleDataMgr.UserData.UserName;
+            InputName.text = string.IsNullOrEmpty(HoleDataMgr.UserData.UserName) ? MultiLanguageMgr.GetText(10011) : HoleDataMgr.UserData.UserName;
             // The mediator is added here rather than placed in the prefab, so it exists only after
             // this Awake.
             Mediator = gameObject.AddComponent<UiMenuMediator>();
@@ -252,7 +251,7 @@ namespace BlackHole
             // Resets the free-coin limit to 5 each time the menu shows; ShowIOS sets 8 instead.
             CommonData.FreeCoinCount = 5;
             // The ad-removal button is hidden on every show; only ShowIOS can turn it back on.
-            Btn_RemoveAds.gameObject.SetActive(false);
+            Btn_RemoveAds.SetActive(false);
             // The return-to-menu video ad plays only after a result screen, after more than 2
             // games and with an ad ready; the flag is cleared right after, so it plays at most
             // once per return.
@@ -312,7 +311,7 @@ namespace BlackHole
 
             // activeInHierarchy is false when a parent is hidden, so the rotate animation may be
             // skipped even with the button on.
-            if (Btn_RemoveAds.gameObject.activeInHierarchy)
+            if (Btn_RemoveAds.activeInHierarchy)
             {
                 AnimMgr.RotateLoops(Btn_RemoveAds.transform, 30, 0.18f);
             }

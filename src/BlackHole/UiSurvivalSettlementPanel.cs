@@ -227,13 +227,12 @@ namespace BlackHole
                     // Builds "eaten by NAME" with the eater's name in their hole colour at size
                     // 60; HoleColor is trimmed because it goes straight into a rich-text colour
                     // tag.
-                    string sizeStr = string.Format("{0}<color=#{1}><size=60>{2}</size></color>{3}",
+                    BeEatLab.text = string.Format("{0}<color=#{1}><size=60>{2}</size></color>{3}",
                                         MultiLanguageMgr.GetText(20010),//"被",
                                         player.HoleColor.Trim(),
                                         player.PlayerName,
                                         MultiLanguageMgr.GetText(20011)//"吃掉"
                         );
-                    BeEatLab.text = sizeStr;
                 }
                 else
                 {

@@ -117,7 +117,6 @@ namespace UnityEngine
             }
         }
 
-        public GameObject gameObject => this;
         public Transform transform => (Transform)Components[0];
         public int layer { get; set; }
         public string tag { get; set; } = "Untagged";
