@@ -7,7 +7,7 @@ using Xunit;
 
 namespace BlackHole.Tests
 {
-    /// <summary> The jobs of the menu: start, level-up, daily login, mode, skins, rewards, settings, purchase, data. </summary>
+    /// <summary> The menu: start, level-up, daily login, mode, skins, rewards, settings, purchase, data. </summary>
     public class MenuTests : GameTest
     {
         [Fact]

@@ -9,7 +9,7 @@ using Object = UnityEngine.Object;
 
 namespace BlackHole.Tests
 {
-    /// <summary> The jobs of a round: map choice, countdown, moving, robots, swallowing, endings, results. </summary>
+    /// <summary> A round: map choice, countdown, moving, robots, swallowing, endings, results. </summary>
     public class RoundTests : GameTest
     {
         static void FreezeRobots()

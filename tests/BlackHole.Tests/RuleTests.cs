@@ -9,7 +9,7 @@ using Object = UnityEngine.Object;
 
 namespace BlackHole.Tests
 {
-    /// <summary> The rules, branches and error paths that the jobs rest on. </summary>
+    /// <summary> The rules, branches and error paths that the menu and the round rest on. </summary>
     public class RuleTests : GameTest
     {
         [Fact]
